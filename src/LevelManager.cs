@@ -1,0 +1,95 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Counts coins, deaths and defeated enemies for the current level. On level end it hands them to
+/// the PostLevel scene and saves progress.
+/// </summary>
+public class LevelManager : MonoBehaviour
+{
+    int coins;
+    int deaths;
+    int enemies;
+
+    int levelNumber = -1;
+    DateTime startTime;
+
+    void Awake()
+    {
+        // Registers this object's Messenger.Handler methods so the events below reach it.
+        Messenger.RegisterAll(this);
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        levelNumber = ISSingleton<GameManager>.Instance.GetLevelIndex(ISSingleton<GameManager>.Instance.currentLevelId);
+        Toast.Show(LocalizationService.Instance.GetTextByKey("text_level") + " " + levelNumber);
+        startTime = DateTime.Now;
+    }
+
+    /// <summary>
+    /// Counts one death each time OnPlayerDied is raised.
+    /// </summary>
+    [Messenger.Handler(Events.OnPlayerDied)]
+    void OnPlayerRespawned()
+    {
+        deaths++;
+    }
+
+    [Messenger.Handler(Events.OnLevelEnded)]
+    void OnLevelEnded()
+    {
+        var progressData = new Dictionary<string, object>
+        {
+            {"level_id", ISSingleton<GameManager>.Instance.currentLevelId}
+        };
+        MyAnalytics.CustomEvent("Progress/LevelCompleted", progressData);
+
+        Mail.AddPackage("PostLevel", "Coins", coins);
+        Mail.AddPackage("PostLevel", "Deaths", deaths);
+        // Time is sent as a TimeSpan of wall-clock time since Start.
+        Mail.AddPackage("PostLevel", "Time", DateTime.Now - startTime);
+        Mail.AddPackage("PostLevel", "Enemies", enemies);
+
+        // The next level is opened and the totals are added before Save, so that one save includes
+        // all of them.
+        ISSingleton<GameManager>.Instance.OpenNextLevel();
+
+        GameManager.Data.AddDeaths(deaths);
+        GameManager.Data.AddCoins(coins);
+        
+        ISSingleton<GameManager>.Instance.Save();
+
+        // Both branches load PostLevel, and "End" tells it whether another level follows.
+        // currentLevelId only advances when one does.
+        var nextLevel = ISSingleton<GameManager>.Instance.GetNextLevel();
+        if (nextLevel != null)
+        {
+            ISSingleton<GameManager>.Instance.currentLevelId = nextLevel.id;
+            Mail.AddPackage("PostLevel", "End", false);
+            SceneManager.LoadScene("PostLevel");
+        }
+        else
+        {
+            Mail.AddPackage("PostLevel", "End", true);
+            SceneManager.LoadScene("PostLevel");
+        }
+    }
+
+    [Messenger.Handler(Events.OnCoinCollected)]
+    void OnCoinCollected()
+    {
+        coins++;
+        Messenger.Invoke(Events.OnUIUpdated);
+    }
+
+    [Messenger.Handler(Events.OnEnemyDied)]
+    public void OnEnemyDied()
+    {
+        enemies++;
+    }
+}

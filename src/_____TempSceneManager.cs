@@ -1,0 +1,11 @@
+using UnityEngine.Networking;
+
+public class _____TempSceneManager : NetworkBehaviour {
+    void Awake() {
+        gameObject.SetActive(isServer);
+    }
+
+    public void OnLoadLevelClicked() {
+        NetworkManager.singleton.ServerChangeScene("MultiplayerLevel");
+    }
+}
