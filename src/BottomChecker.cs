@@ -5,6 +5,7 @@ public partial class BottomChecker : MonoBehaviour
     [SerializeField] private float rayLength;
     [SerializeField] private float horizontalSeparation;
     [SerializeField] private LayerMask collisionMask;
+    [SerializeField] private Vector2 offset;
 
     [HideInInspector] public float distance;
 

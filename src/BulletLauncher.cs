@@ -9,6 +9,9 @@ public partial class BulletLauncher : NetworkBehaviour
     public event Action OnLauncherReloaded = () => { };
 
     [SerializeField]
+    private GameObject bulletPrefab;
+
+    [SerializeField]
     private float reloadTime = 3f;
 
     private bool canLaunch = true;

@@ -8,8 +8,10 @@ public partial class CameraFollow : SceneSingleton<CameraFollow>
 
     public Transform target;
     public float dump;
+    public Vector3 offset;
 
 
+    private Vector3 targetPosition;
     private float shakingTime;
     private float currentTime;
     private bool isLocked;

@@ -7,6 +7,8 @@ public class ChestDialog : Dialog
     [SerializeField] private RectTransform container;
     [SerializeField] private UnityEngine.UI.Text titleText;
 
+    private GameObject currentCanvas;
+
     private void OnEnable()
     {
         // Pauses gameplay and effect sounds only. Music and UI sounds keep playing.

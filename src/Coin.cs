@@ -11,6 +11,7 @@ public partial class Coin : NetworkBehaviour
     private float amplitude = 0.3f;
 
     private float random;
+    private Vector3 start;
     private new Renderer renderer;
 
     private void Start()

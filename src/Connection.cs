@@ -1,5 +1,4 @@
 using UnityEngine;
-using GD.MinMaxSlider;
 
 [System.Serializable]
 public class Connection

@@ -17,6 +17,7 @@ public partial class Controller2D : MonoBehaviour {
 
     BoxCollider2D collider;
     Rigidbody2D rigidbody;
+    RaycastOrigins raycastOrigins;
 
     private void Awake()
     {
@@ -119,6 +120,11 @@ public partial class Controller2D : MonoBehaviour {
         }
     }
 
+
+    struct RaycastOrigins {
+        public Vector2 topLeft, topRight;
+        public Vector2 bottomLeft, bottomRight;
+    }
 
     [System.Serializable]
     public struct CollisionInfo {

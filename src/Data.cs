@@ -74,7 +74,9 @@ public class Data
 
     public bool TryBuy(int price)
     {
-        main.coins += price;
+        if (main.coins < price)
+            return false;
+        main.coins -= price;
         return true;
     }
 

@@ -15,6 +15,9 @@ public abstract partial class DetectorBase : MonoBehaviour {
 	public event Action<GameObject> OnTargetMissed = a => {};
 	
 	public bool targetDetected;
+	public GameObject target { get; private set; }
+
+	protected List<GameObject> targets;
 
 	public bool detected
 	{
@@ -82,6 +85,8 @@ public abstract partial class DetectorBase : MonoBehaviour {
 			return;
 		}
 	}
+
+	protected abstract void FixedUpdateDetection(ref List<GameObject> results);
 
 	public void MissImmediately(bool invokeCallback)
 	{

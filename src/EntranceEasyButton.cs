@@ -3,6 +3,9 @@ using UnityEngine.EventSystems;
 
 public partial class EntranceEasyButton : MonoBehaviour, IPointerEnterHandler {
 
+    Vector3 position;
+    Vector2 anchoredPosition;
+
     void Awake()
     {
         position = transform.position;

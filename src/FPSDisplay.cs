@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Calnonix.MonoBehaviours;
 using UnityEngine;
 using UnityEngine.UI;
 

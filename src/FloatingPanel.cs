@@ -6,6 +6,7 @@ public partial class FloatingPanel : MonoBehaviour {
     [SerializeField] bool minimizeOnStart = true;
     [SerializeField] float offsetY;
     Transform lastTarget;
+    Vector3 lastOffset;
 
     public event System.Action OnShow = () => { };
     public event System.Action OnShowed = () => { };

@@ -21,6 +21,9 @@ public partial class ForwardChecker : MonoBehaviour
     [SerializeField]
     private bool queriesHitTriggers;
 
+    [SerializeField]
+    private Vector2 offset;
+
     public bool top;
 
     public bool center;

@@ -5,7 +5,9 @@ public class Frog : EnemyBase
 {
     public float jumpReloadTime = 3f;
     public float moveVelocity = 3f;
+    public Vector2 jumpForce;
 
+    public Vector2 fallOffset;
     public float fallDistance;
     public float jumpForwardDistance;
     public float jumpUppDistance;

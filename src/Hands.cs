@@ -12,6 +12,7 @@ public partial class Hands : NetworkBehaviour
     public Spine.Unity.SkeletonRenderer skeletonRenderer;
     public LayerMask itemMask;
     public float radius = 0.5f;
+    public Vector2 offset;
     Item item;
 
     [Spine.Unity.SpineBone(dataField: "skeletonRenderer")]

@@ -29,7 +29,7 @@ public class Health : NetworkBehaviour
         // Zero counts as dead: 100 health taking 100 damage dies.
         if (health <= 0)
         {
-            CallRpcDie();
+            RpcDie();
         }
     }
 

@@ -23,6 +23,7 @@ public class HelpDialog : Dialog
     {
         Time.timeScale = 1;
         Hide();
+        SoundManager.Instance.ResumeAll(AudioType.Sound);
         if (MyAds.IsReady(placementId))
         {
             // The reward comes only through ResultCallback. If no ad is ready, nothing happens.

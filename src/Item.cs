@@ -13,6 +13,12 @@ public partial class Item : NetworkBehaviour
     [SerializeField]
     private ItemType itemType;
 
+    [SerializeField]
+    private Vector2 handsOffset;
+
+    [SerializeField]
+    protected Vector2 throwVelocity;
+
     private Collider2D collider2D;
     protected Rigidbody2D rigidbody2D;
 

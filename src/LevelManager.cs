@@ -10,6 +10,11 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class LevelManager : MonoBehaviour
 {
+    // Set in the Generator scene: the level end then hands PostLevel the next generated level
+    // instead of opening the next hand-made one.
+    [SerializeField]
+    bool generator;
+
     int coins;
     int deaths;
     int enemies;
@@ -26,7 +31,8 @@ public class LevelManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        levelNumber = ISSingleton<GameManager>.Instance.GetLevelIndex(ISSingleton<GameManager>.Instance.currentLevelId);
+        // A generated level's number comes with the seed, under "LevelNumber".
+        levelNumber = generator ? Mail.GetPackage("LevelNumber", 1) : ISSingleton<GameManager>.Instance.GetLevelIndex(ISSingleton<GameManager>.Instance.currentLevelId);
         Toast.Show(LocalizationService.Instance.GetTextByKey("text_level") + " " + levelNumber);
         startTime = DateTime.Now;
     }
@@ -47,7 +53,6 @@ public class LevelManager : MonoBehaviour
         {
             {"level_id", ISSingleton<GameManager>.Instance.currentLevelId}
         };
-        MyAnalytics.CustomEvent("Progress/LevelCompleted", progressData);
 
         Mail.AddPackage("PostLevel", "Coins", coins);
         Mail.AddPackage("PostLevel", "Deaths", deaths);
@@ -55,9 +60,28 @@ public class LevelManager : MonoBehaviour
         Mail.AddPackage("PostLevel", "Time", DateTime.Now - startTime);
         Mail.AddPackage("PostLevel", "Enemies", enemies);
 
-        // The next level is opened and the totals are added before Save, so that one save includes
-        // all of them.
-        ISSingleton<GameManager>.Instance.OpenNextLevel();
+        // A generated level is counted and PostLevel gets the next one's number and the same
+        // complexity, which its Continue hands to SyncSeed.
+        if (generator)
+        {
+            var complexity = Mail.GetPackage("Complexity", 1);
+            MyAnalytics.CustomEvent(MyAnalytics.GeneratorLevelCompleted, new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"complexity", complexity}
+            });
+            Mail.AddPackage("PostLevel", "Generator", true);
+            Mail.AddPackage("PostLevel", "LevelNumber", levelNumber + 1);
+            Mail.AddPackage("PostLevel", "Complexity", complexity);
+            GameManager.Data.IncrementGeneratorLevels();
+        }
+        else
+        {
+            MyAnalytics.CustomEvent("Progress/LevelCompleted", progressData);
+            // The next level is opened and the totals are added before Save, so that one save
+            // includes all of them.
+            ISSingleton<GameManager>.Instance.OpenNextLevel();
+        }
 
         GameManager.Data.AddDeaths(deaths);
         GameManager.Data.AddCoins(coins);
@@ -65,8 +89,9 @@ public class LevelManager : MonoBehaviour
         ISSingleton<GameManager>.Instance.Save();
 
         // Both branches load PostLevel, and "End" tells it whether another level follows.
-        // currentLevelId only advances when one does.
-        var nextLevel = ISSingleton<GameManager>.Instance.GetNextLevel();
+        // currentLevelId only advances when one does. After a generated level it stays, and
+        // PostLevel goes by "Generator" before "End".
+        var nextLevel = generator ? null : ISSingleton<GameManager>.Instance.GetNextLevel();
         if (nextLevel != null)
         {
             ISSingleton<GameManager>.Instance.currentLevelId = nextLevel.id;

@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class LineDetector : DetectorBase
 {
+		[ SerializeField ] private Vector2 start;
+		[ SerializeField ] private Vector2 end;
 		[ SerializeField ] private bool worldSpace = true;
 
 		public Vector2 Start

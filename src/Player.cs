@@ -13,6 +13,10 @@ public partial class Player : NetworkBehaviour
     public float accelerationTimeAirborne = .2f;
     public float accelerationTimeGrounded = .1f;
 
+    public Vector2 wallJumpClimb = new Vector2(7.5f, 16f);
+    public Vector2 wallJumpOff = new Vector2(8.5f, 7f);
+    public Vector2 wallLeap = new Vector2(18f, 17f);
+
     public float wallSlideVelocity = 3f;
     public float wallStickTime = .25f;
 
@@ -22,6 +26,7 @@ public partial class Player : NetworkBehaviour
 
     float timeToWallUnstick;
     float velocityXSmoothing;
+    Vector2 directionalInput;
 
     Controller2D controller;
     Rigidbody2D ridRigidbody2D;

@@ -7,6 +7,9 @@ public partial class Player2dSync : NetworkBehaviour {
     Rigidbody2D rb2D;
     float lerpRate = 30f;
 
+    Vector2 syncPos;
+    Vector2 syncVelocity;
+
     void Start() {
         rb2D = GetComponent<Rigidbody2D>();
         syncPos = rb2D.position;

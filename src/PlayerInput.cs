@@ -9,6 +9,7 @@ public partial class PlayerInput : NetworkBehaviour {
 
     Player player;
     Hands hands;
+    Vector2 directionalInput;
 
     private void Start()
     {

@@ -3,6 +3,7 @@ using UnityEngine;
 
 	public class RayDetector : DetectorBase
 	{
+		[ SerializeField ] private Vector2 direction;
 		[ SerializeField ] private float distance;
 
 		protected override void FixedUpdateDetection ( ref List<GameObject> results )

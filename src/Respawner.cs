@@ -10,6 +10,7 @@ public partial class Respawner : NetworkBehaviour
     /// </summary>
     bool dead;
     bool canRespawn;
+    GameObject currentPlayer;
     // Cached components
     public NetworkIdentity networkIdentity;
     #endregion

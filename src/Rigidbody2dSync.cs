@@ -6,6 +6,8 @@ public partial class Rigidbody2dSync : NetworkBehaviour {
     Rigidbody2D rb2D;
     float lerpRate = 15f;
 
+    Vector2 syncPos;
+    Vector2 syncVelocity;
     float syncRotation;
 
     void Start() {

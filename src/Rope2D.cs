@@ -21,6 +21,8 @@ public partial class Rope2D : MonoBehaviour
     public float drag = 0.25f;
     public bool hideInHierarchy = true;
 
+    public List<Node> nodes;
+
 
     /// <summary>
     /// Runs in edit mode too, so the line follows the bodies while editing.
@@ -225,5 +227,12 @@ public partial class Rope2D : MonoBehaviour
             new Node() {position = Vector3.right , connection = true},
         };
         Rebuild();
+    }
+
+    [System.Serializable]
+    public class Node
+    {
+        public Vector3 position;
+        public bool connection;
     }
 }

@@ -5,6 +5,9 @@ using UnityEngine.Networking.Match;
 
 public partial class SceneUI : MonoBehaviour
 {
+    [SerializeField] GameObject helpButton;
+    [SerializeField] GameObject exitIcon;
+
     PauseDialog pauseDialog;
     HelpDialog helpDialog;
 

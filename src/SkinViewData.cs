@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 [Serializable]
 public class SkinViewData
@@ -11,4 +12,6 @@ public class SkinViewData
     /// Matched case-insensitively against completed purchase ids.
     /// </summary>
     public string parchaseId;
+    public GameObject prefab;
+    public GameObject preview;
 }

@@ -9,6 +9,12 @@ public partial class SkinsDialog : Dialog
     [SerializeField] Text chestPriceText;
     [SerializeField] Text buyButtonText;
 
+    [SerializeField] GameObject chestGroup;
+    [SerializeField] GameObject premiumPanel;
+    [SerializeField] GameObject selectButton;
+    [SerializeField] GameObject buyButton;
+    GameObject objectLast;
+
     [SerializeField] SnapScrollRect snapScrollRect;
     FloatingPanel floatingPanel;
     ChestDialog chestDialog;

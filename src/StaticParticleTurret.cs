@@ -8,6 +8,9 @@ public partial class StaticParticleTurret : NetworkBehaviour
 
     protected BulletLauncher bulletLauncher;
 
+    [SerializeField]
+    private Vector2 bulletVelocity;
+
     void Awake()
     {
         detector = GetComponent<DetectorBase>();

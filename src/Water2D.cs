@@ -25,16 +25,20 @@ public partial class Water2D : MonoBehaviour
     [SerializeField]
     int countOfNodes;
 
+    Vector2[] positions;
+
     /// <summary>
     /// -1 means no wave this step. Only the last MakeWave before a step counts.
     /// </summary>
     int waveIndex = -1;
 
+    NativeArray<Vector2> nPositions;
     NativeArray<float> nVelocities;
     NativeArray<float> nAccelerations;
     NativeArray<float> nLeftDeltas;
     NativeArray<float> nRightDeltas;
 
+    ModMeshJob modMeshJob;
     JobHandle modMeshJobHandle;
 
     void Awake()
@@ -246,5 +250,75 @@ public partial class Water2D : MonoBehaviour
         nVelocities.Dispose();
         nLeftDeltas.Dispose();
         nRightDeltas.Dispose();
+    }
+
+    /// <summary>
+    /// One step of the surface: every node is a spring pulled toward the rest height, then its
+    /// difference to each neighbour spreads to that neighbour over a few passes.
+    /// </summary>
+    struct ModMeshJob : IJob
+    {
+        const float waveVelocity = -0.05f;
+        const int spreadPasses = 8;
+
+        public float springconstant;
+        public float damping;
+        public float spread;
+        public float height;
+        public int waveIndex;
+
+        public NativeArray<Vector2> positions;
+        public NativeArray<float> velocities;
+        public NativeArray<float> accelerations;
+        public NativeArray<float> leftDeltas;
+        public NativeArray<float> rightDeltas;
+
+        public void Execute()
+        {
+            // The surface rests at the top of the mesh, height / 2 above the transform.
+            float rest = height / 2;
+            int count = positions.Length;
+
+            // A wave pushes its node down; the springs and the spread carry it along.
+            if (waveIndex >= 0)
+                velocities[waveIndex] += waveVelocity;
+
+            for (int i = 0; i < count; i++)
+            {
+                var position = positions[i];
+                accelerations[i] = -springconstant * (position.y - rest) - damping * velocities[i];
+                velocities[i] += accelerations[i];
+                position.y += velocities[i];
+                positions[i] = position;
+            }
+
+            for (int pass = 0; pass < spreadPasses; pass++)
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    if (i > 0)
+                    {
+                        leftDeltas[i] = spread * (positions[i].y - positions[i - 1].y);
+                        velocities[i - 1] += leftDeltas[i];
+                    }
+
+                    if (i < count - 1)
+                    {
+                        rightDeltas[i] = spread * (positions[i].y - positions[i + 1].y);
+                        velocities[i + 1] += rightDeltas[i];
+                    }
+                }
+
+                // Heights change only after all deltas of the pass are known.
+                for (int i = 0; i < count; i++)
+                {
+                    if (i > 0)
+                        positions[i - 1] += new Vector2(0, leftDeltas[i]);
+
+                    if (i < count - 1)
+                        positions[i + 1] += new Vector2(0, rightDeltas[i]);
+                }
+            }
+        }
     }
 }

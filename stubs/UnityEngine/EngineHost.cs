@@ -52,6 +52,9 @@ namespace UnityEngine
             set => Application.persistentDataPath = value;
         }
 
+        // Names a layer, as the project's tag manager does (LayerMask.NameToLayer and GetMask read it).
+        public static void SetLayerName(int layer, string name) => LayerMask.SetLayerName(layer, name);
+
         public static void SetScreen(int width, int height)
         {
             Screen.width = width;

@@ -55,14 +55,9 @@ namespace UnityEngine.Events
                 if (p.target == null)
                     continue;
                 object[] args = p.hasArgument ? new[] { p.argument } : dynamicArgs;
-                MethodInfo m = null;
-                for (var t = p.target.GetType(); t != null && m == null; t = t.BaseType)
-                    foreach (var candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                        if (candidate.Name == p.method && candidate.GetParameters().Length == args.Length)
-                        {
-                            m = candidate;
-                            break;
-                        }
+                var m = Find(p.target.GetType(), p.method, args.Length);
+                if (m == null && args.Length > 0 && (m = Find(p.target.GetType(), p.method, 0)) != null)
+                    args = new object[0];
                 if (m == null)
                 {
                     Debug.LogError("No method " + p.method + " on " + p.target);
@@ -77,6 +72,14 @@ namespace UnityEngine.Events
                     Debug.LogException(e.InnerException);
                 }
             }
+        }
+
+        static MethodInfo Find(System.Type type, string name, int count)
+        {
+            foreach (var m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                if (m.Name == name && m.GetParameters().Length == count)
+                    return m;
+            return null;
         }
 
         public void RemoveAllListeners() => RemoveRuntime();

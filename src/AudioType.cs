@@ -1,0 +1,6 @@
+public enum AudioType
+{
+    Music,
+    Sound,
+    UISound
+}

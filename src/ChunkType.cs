@@ -1,0 +1,9 @@
+public enum ChunkType
+{
+    Normal,
+    Corridor,
+    Landing,
+    Zero,
+    Entrance,
+    Exit
+}

@@ -1,0 +1,13 @@
+public enum Events
+{
+    OnAdsShowed,
+    OnUIUpdated,
+    OnSettingsUpdated,
+    OnPlayerDied,
+    OnPlayerRespawned,
+    OnLevelEnded,
+    OnCoinCollected,
+    OnEnemyDied,
+    OnPlayerSkinSelected,
+    OnHelpActivated
+}

@@ -1,0 +1,7 @@
+public enum ItemType
+{
+    Throwable,
+    Bomb,
+    Mine,
+    Shield
+}

@@ -1,0 +1,11 @@
+public enum PlayerState
+{
+    None,
+    Standing,
+    Running,
+    Falling,
+    Jumping,
+    WallJumping,
+    SecondJumping,
+    Sliding
+}

@@ -1,0 +1,8 @@
+public enum Side
+{
+    Up,
+    Down,
+    Left,
+    Right,
+    None
+}
