@@ -203,11 +203,17 @@ namespace Spine
                         continue;
                     }
                     float to = cur.TrackTime + left;
-                    if (t.Count > 1 && to >= t[1].Delay)
-                        to = Mathf.Max(cur.TrackTime, t[1].Delay);
-                    left -= to - cur.TrackTime;
+                    bool next = t.Count > 1 && to >= t[1].Delay;
+                    if (next)
+                    {
+                        float at = Mathf.Max(cur.TrackTime, t[1].Delay);
+                        left = to - at;
+                        to = at;
+                    }
+                    else
+                        left = 0;
                     Advance(index, cur, to);
-                    if (t.Count > 1 && t[0] == cur && cur.TrackTime >= t[1].Delay)
+                    if (next && t.Count > 1 && t[0] == cur)
                     {
                         t.RemoveAt(0);
                         t[0].Delay = 0;
