@@ -38,7 +38,8 @@ namespace Example
             { 'M', "MultiplayerDialog" }, { 'G', "GeneratorDialog" }, { 'X', "ExitDialog" }
         };
 
-        static int chestId;
+        // The map being built; a chest's id comes from it and the chest's tile, so it is the same on every load.
+        static int mapId;
         static readonly Dictionary<string, GameObject> effects = new Dictionary<string, GameObject>();
 
         public static void Register()
@@ -57,7 +58,7 @@ namespace Example
             {
                 var go = Obj("Chest", p, x + 0.5f, y + 0.5f);
                 Box(go, 1, 1, true);
-                Add<Chest>(go, "id", ++chestId, "content", Obj("Content", go.transform).transform);
+                Add<Chest>(go, "id", unchecked(mapId * 31 + x * 1000 + y), "content", Obj("Content", go.transform).transform);
             };
             Things['E'] = (p, x, y) =>
             {
@@ -69,10 +70,11 @@ namespace Example
             Things['A'] = (p, x, y) =>
             {
                 var go = Obj("AdsChest", p, x + 0.5f, y + 1);
-                Box(go, 2, 2, true);
+                Box(go, 2, 2, true).enabled = false;
                 Add<DialogTrigger>(go, "dialogName", "AdsDialog");
                 var content = Obj("Content", go.transform);
                 Sprite(content, Color.yellow);
+                content.SetActive(false);
                 Add<AdsChest>(go, "adsPanel", Resources.Load<GameObject>("DialogSystem").GetComponentInChildren<AdsDialog>(true),
                     "content", content.transform, "coinsParticlePfb", Effect("CoinsBurst"));
             };
@@ -127,6 +129,10 @@ namespace Example
         {
             var root = Obj("Map");
             var ground = Obj("Ground", root.transform, 0, 0, Compose.Ground);
+            mapId = 0;
+            foreach (var row in rows)
+                foreach (var c in row)
+                    mapId = unchecked(mapId * 31 + c);
             for (int r = 0; r < rows.Length; r++)
             {
                 int y = rows.Length - 1 - r;
@@ -163,7 +169,7 @@ namespace Example
             return go.GetComponent<ParticleSystem>();
         }
 
-        static void SceneEffects()
+        internal static void SceneEffects()
         {
             var go = Obj("SceneEffects");
             var blood = Obj("BloodSound", go.transform);
@@ -176,7 +182,7 @@ namespace Example
         }
 
         // The main camera following the player, with the HUD in front of it.
-        static void Rig(Vector3 at, bool level)
+        internal static void Rig(Vector3 at, bool level)
         {
             var cam = Obj("Main Camera");
             cam.tag = "MainCamera";

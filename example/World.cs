@@ -28,14 +28,17 @@ namespace Example
         {
             EngineHost.Reset();
             NameLayers();
-            PurchasingHost.SetPrice("skin_gold", "0.99 USD");
             Skins = new List<SkinViewData>();
             for (int i = 0; i < SkinNames.Length; i++)
+            {
+                var purchase = "skin_" + SkinNames[i].ToLowerInvariant();
+                PurchasingHost.SetPrice(purchase, i == 3 ? "0.99 USD" : "0.49 USD");
                 Skins.Add(new SkinViewData
                 {
-                    id = i, name = SkinNames[i], premium = i == 3, hidden = i == 4, parchaseId = i == 3 ? "skin_gold" : null,
+                    id = i, name = SkinNames[i], premium = i == 3, hidden = i == 4, parchaseId = purchase,
                     prefab = PlayerBody(SkinNames[i], SkinColors[i]), preview = Preview(SkinNames[i], SkinColors[i])
                 });
+            }
             Respawner = EngineHost.Template(null, () =>
             {
                 var go = Obj("Respawner");
@@ -117,7 +120,9 @@ namespace Example
             Add<PlayerInput>(go);
             Add<PlayerAnimation>(go);
             var sounds = Obj("Sounds", go.transform);
-            Add<PlayerSounds>(go, "step", Clip("step"), "slide", Clip("slide"), "jump", Clip("jump"), "soundSource", Sound(sounds));
+            var source = Sound(sounds, "slide");
+            source.loop = true;
+            Add<PlayerSounds>(go, "step", Clip("step"), "slide", source.clip, "jump", Clip("jump"), "soundSource", source);
             Add<AudioRegister>(sounds, "audioType", AudioType.Sound);
             Add<PlayerParticles>(go, "wallParticle", Particles("WallDust", go.transform), "airParticle", Particles("AirDust", go.transform),
                 "groundParticle", Particles("GroundDust", go.transform));

@@ -21,7 +21,7 @@ public class AdsChest : MonoBehaviour
     /// </summary>
     private new Collider2D collider;
 
-    private bool isReady;
+    private bool isReady = true;
 
     private bool isActive;
 

@@ -98,6 +98,7 @@ public class MyIAPManager : ISSingleton<MyIAPManager>, IStoreListener {
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {        
         iapData.AddPurchase(args.purchasedProduct.definition.id);
+        Save();
         PurchaseCompleted(args.purchasedProduct.definition.id);
 
         Debug.Log("OnProcessPurchase Completed: " + args.purchasedProduct.definition.id);
