@@ -113,6 +113,12 @@ namespace Example
                     var w = Arg(1) ?? "1";
                     Wait(w.EndsWith("s") ? Mathf.CeilToInt(float.Parse(w.TrimEnd('s'), Inv) / EngineHost.frameTime) : int.Parse(w));
                     return true;
+                case "point":
+                    foreach (var target in Object.FindObjectsOfType<MonoBehaviour>().OfType<UnityEngine.EventSystems.IPointerEnterHandler>())
+                        if (Same(((Component)target).name, Arg(1)))
+                            target.OnPointerEnter(Pointer);
+                    EngineHost.Frame();
+                    return true;
                 case "screen":
                     return true;
                 default:
@@ -137,7 +143,12 @@ namespace Example
                 sb.AppendFormat(Inv, "player ({0:0.0}, {1:0.0}) {2} health {3}{4}\n", p.x, p.y, player.state, health.health,
                     player.GetComponent<Hands>().hasItem ? " carrying" : "");
             }
-            else if (Object.FindObjectsOfType<Respawner>().Any())
+            var near = Object.FindObjectsOfType<EnemyBase>()
+                .Where(e => player != null && Vector3.Distance(e.transform.position, player.transform.position) < 10)
+                .Select(e => string.Format(Inv, "{0} ({1:0.0}, {2:0.0}) {3}", e.GetType().Name, e.transform.position.x, e.transform.position.y, e.currentState));
+            if (near.Any())
+                sb.Append("near: ").Append(string.Join(" | ", near)).Append('\n');
+            if (player == null && Object.FindObjectsOfType<Respawner>().Any())
                 sb.Append("player dead: any button respawns\n");
             var dialogs = Object.FindObjectsOfType<Dialog>().Where(d => d.isActive && !(d.GetComponent<Toast>() != null)).Select(d => d.name);
             if (dialogs.Any())
@@ -150,7 +161,8 @@ namespace Example
             var toast = Object.FindObjectsOfType<Toast>().FirstOrDefault(t => t.GetComponent<Dialog>().isActive);
             if (toast != null)
                 sb.Append("toast: ").Append(toast.toastText.text).Append('\n');
-            var controls = Object.FindObjectsOfType<Selectable>().Where(s => s.interactable && !(s is Slider)).Select(s => s.name)
+            var controls = Object.FindObjectsOfType<Selectable>().Where(s => s.interactable && !(s is Slider))
+                .Select(s => s is Toggle t ? s.name + (t.isOn ? "=on" : "=off") : s.name)
                 .Concat(Object.FindObjectsOfType<Slider>().Select(s => s.name + "=" + s.value.ToString("0.##", Inv)));
             if (controls.Any())
                 sb.Append("controls: ").Append(string.Join(", ", controls.Distinct())).Append('\n');

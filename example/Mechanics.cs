@@ -64,7 +64,7 @@ namespace Example
                 Sprite(go, Color.cyan);
                 Add<FieldDetector>(go, "direction", 90f, "viewAngle", 180f, "viewRadius", 2f, "targetMask", Players, "obstacleMask", Mask(Ground));
                 Add<DamageDealer>(go, "damage", 25);
-                Signal(go.transform);
+                Light(go.transform);
                 Add<ElectroMine>(go, "dischargePrefab", Effect("Discharge"), "explosionMask", Blast, "obstacleMask", Cover,
                     "explodeRadius", 1.5f, "explodeDelay", 0.8f);
             };
@@ -122,6 +122,7 @@ namespace Example
                 var go = Carried(p, "Crate", x, y, Color.white, 0.4f, 0.4f);
                 Add<ThrowableItem>(go, "itemType", ItemType.Throwable, "handsOffset", Hand, "throwVelocity", Throw);
                 Sound(go);
+                Add<AudioRegister>(go, "audioType", AudioType.Sound);
                 Add<MyAudio>(go, "enter", Clip("thud"), "pitch", new RangeFloat { start = 0.9f, end = 1.1f });
             };
             Things['B'] = (p, x, y) =>
@@ -129,7 +130,7 @@ namespace Example
                 var go = Carried(p, "Bomb", x, y, Color.black, 0.4f, 0.4f);
                 Add<DamageDealer>(go, "damage", 40);
                 Add<CircleDetector>(go, "radius", 1.5f, "targetMask", Mask(Enemy), "obstacleMask", Mask(Ground), "queriesHitTriggers", true).enabled = false;
-                Signal(go.transform);
+                Light(go.transform);
                 Blaster(go, 2.5f, 0.5f);
                 Add<BombItem>(go, "itemType", ItemType.Bomb, "handsOffset", Hand, "throwVelocity", Throw, "activationDelay", 0.5f, "detonationDelay", 3f);
             };
@@ -139,7 +140,7 @@ namespace Example
                 Add<DamageDealer>(go, "damage", 30);
                 Add<CircleDetector>(Obj("Detector", go.transform), "radius", 1.2f, "targetMask", Players, "obstacleMask", Mask(Ground),
                     "queriesHitTriggers", true);
-                Signal(go.transform);
+                Light(go.transform);
                 Blaster(go, 2f, 1f);
                 Add<MineItem>(go, "itemType", ItemType.Mine, "handsOffset", Hand, "mineAfter", Spent(), "targetMask", Mask(Enemy));
             };
@@ -177,6 +178,7 @@ namespace Example
                     Box(go, 1, 1, true);
                     water = Add<Water2D>(go, "waterMaterial", Material(), "width", 0f, "height", 0.9f);
                     Sound(go);
+                    Add<AudioRegister>(go, "audioType", AudioType.Sound);
                     Add<MyAudio>(go, "isTrigger", true, "enter", Clip("splash"), "exit", Clip("splash-out"), "pitch", new RangeFloat { start = 0.9f, end = 1.1f });
                 }
                 water.width += 1;
@@ -241,7 +243,7 @@ namespace Example
 
         static UnityEngine.Sprite Spent() => UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
 
-        static void Signal(Transform parent)
+        static void Light(Transform parent)
         {
             var go = Obj("Signal", parent, 0, 0.2f);
             Sprite(go, Color.green);
@@ -264,7 +266,7 @@ namespace Example
             }
             Add<DamageDealer>(go, "damage", damage);
             Add<CircleDetector>(Obj("Detector", go.transform), "radius", 1.5f, "targetMask", Players, "obstacleMask", Mask(Ground));
-            Signal(go.transform);
+            Light(go.transform);
             return Blaster(go, 1.5f, 1f);
         }
 

@@ -21,7 +21,7 @@ namespace Example
                 try
                 {
                     if (!Device.Run(line))
-                        Console.WriteLine("? hold <Left|Right|Jump|Hands>[+...] [frames] | click <name>[#n] | toggle <name> [on|off] | slider <name> <value> | type <name> <text> | wait <frames|seconds s>");
+                        Console.WriteLine("? hold <Left|Right|Jump|Hands>[+...] [frames] | click <name>[#n] | toggle <name> [on|off] | slider <name> <value> | type <name> <text> | point <name> | wait <frames|seconds s>");
                 }
                 catch (ArgumentException e)
                 {

@@ -50,6 +50,7 @@ using UnityEngine.Networking;
 		{
 			SpawnBombs();
 			spriteSwitcher.Switch ();
+			BombExploded ();
 		}
 
 		[ ServerCallback ]

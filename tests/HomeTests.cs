@@ -244,7 +244,7 @@ public class HomeTests : GameTest
         Assert.True(NetworkServer.active);
         Device.Wait(40);
         Assert.NotEqual("Host not responding...", Find<Toast>()?.toastText.text);
-        Device.Type("Address", "192.168.0.50");
+        Device.Type("Address", Network.player.ipAddress);
         Device.Toggle("Connect");
         Assert.True(net.clientEnabled);
         Assert.False(NetworkServer.active);

@@ -52,16 +52,17 @@ public class MechanicsTests : GameTest
     }
 
     [Fact]
-    public void ABoxExplodesOnceItsHealthIsGoneHurtingWhatIsNear()
+    public void ABoxExplodesAfterItsDelayOnceItsHealthIsGoneHurtingWhatIsNear()
     {
         Map("#        #", "# P x    #", "##########");
         var box = Find<ExplosionBox>();
         var health = box.GetComponent<BoxHealth>();
+        var hitbox = box.transform.Find("Hitbox").GetComponent<BoxCollider2D>();
         health.ApplyDamage(10, default);
         Device.Wait(60);
-        Assert.True(box != null && box.GetComponentInChildren<BoxCollider2D>(true).enabled);
+        Assert.True(box != null && hitbox.enabled);
         health.ApplyDamage(20, default);
-        Assert.False(box.transform.Find("Hitbox").GetComponent<BoxCollider2D>().enabled);
+        Assert.False(hitbox.enabled);
         Device.Wait(20);
         Assert.True(box != null);
         Assert.True(Until(() => box == null, 20));
@@ -71,8 +72,8 @@ public class MechanicsTests : GameTest
     [Fact]
     public void AStaticLaserSwitchesOnAndOffAndHurtsOnlyWhileOn()
     {
-        Map("#      #", "# P z  #", "########");
-        Go(4.5f);
+        Map("#     #", "# P z##", "#######");
+        Device.Hold("Right", 60);
         var laser = Find<StaticLaser>();
         Assert.True(Until(() => !laser.working));
         int h = Health;
@@ -96,25 +97,27 @@ public class MechanicsTests : GameTest
     }
 
     [Fact]
-    public void BombsFireOnceTheDownsideOneLaunchesArmedMinesTheUpsideOneLinksItsChargesWithLasers()
+    public void BombsFireOnceTheDownsideOneLaunchingArmedMinesTheUpsideOneLinkingItsChargesWithLasers()
     {
-        Map("##############", "#         u  #", "#            #", "#            #", "# P  d       #", "##############");
-        Go(3.8f);
-        Assert.True(Until(() => Object.FindObjectsOfType<ExplodingMine>().Length > 0, 20));
-        Assert.Equal(8, Object.FindObjectsOfType<ExplodingMine>().Length);
-        Go(10.5f);
+        Map("################", "#    u         #", "#              #", "#              #", "# P         d  #", "################");
+        int Mines() => Object.FindObjectsOfType<ExplodingMine>().Length;
+        Go(5.5f);
+        Assert.True(Until(() => Named("Charge(Clone)") > 0, 20));
         Assert.Equal(16, Named("Charge(Clone)"));
-        Go(3.5f);
-        Assert.True(Object.FindObjectsOfType<ExplodingMine>().Length < 8);
+        for (int i = 0; i < 200 && Mines() == 0; i++)
+            Device.Hold("Right", 1);
+        Assert.Equal(8, Mines());
+        Go(8f);
         Assert.True(Until(() => Object.FindObjectsOfType<Laser>().Length > 0, 150));
         Assert.Equal(8, Object.FindObjectsOfType<Laser>().Length);
         Assert.Equal(0, Named("Charge(Clone)"));
         Device.Wait(30);
         Assert.Empty(Object.FindObjectsOfType<Laser>());
-        Assert.Equal(8, Object.FindObjectsOfType<ExplodingMine>().Length + Named("Explosion(Clone)") - 0 >= 0 ? 8 : 0);
-        Go(7f);
+        int left = Mines();
+        Assert.True(left < 8);
+        Go(13.5f);
         Device.Wait(10);
-        Assert.Equal(0, Named("Charge(Clone)"));
+        Assert.True(Mines() <= left);
         Assert.Empty(EngineHost.errors);
     }
 
@@ -124,7 +127,7 @@ public class MechanicsTests : GameTest
         Map("#          #", "# P  i     #", "############");
         var item = Find<ThrowableItem>();
         var hands = Player.GetComponent<Hands>();
-        Go(4.3f);
+        Go(4.8f);
         Device.Hold("Hands", 1);
         Device.Hold("Left", 10);
         Assert.True(hands.hasItem);
@@ -145,7 +148,7 @@ public class MechanicsTests : GameTest
         Map("#             #", "# P B     n   #", "###############");
         var bomb = Find<BombItem>();
         var detector = bomb.GetComponent<DetectorBase>();
-        Go(3.7f);
+        Go(4f);
         Device.Hold("Hands", 1);
         Device.Wait(60);
         Assert.False(detector.enabled);
@@ -157,6 +160,7 @@ public class MechanicsTests : GameTest
         var mine = Find<MineItem>();
         for (int i = 0; i < 200 && !Armed(mine); i++)
             Device.Hold("Right", 1);
+        Go(mine.transform.position.x - 0.7f);
         Device.Hold("Hands", 1);
         Device.Wait(100);
         Assert.True(mine != null && !Armed(mine));
