@@ -96,6 +96,7 @@ public class HomeTests : GameTest
         Assert.Contains("skin_gold", MyIAPManager.Instance.iapData.purchases);
         Device.Click("Red");
         Device.Click("Select");
+        World.Boot();
         WalkTo<SettingsDialog>();
         Assert.Equal(0, GameManager.Data.main.skinId);
         Device.Click("Restore");
@@ -162,11 +163,16 @@ public class HomeTests : GameTest
     {
         Load("L1");
         var icon = ((GameObject)Compose.Get(Find<SceneUI>(), "exitIcon")).GetComponent<ExitIcon>();
+        var sound = GameObject.Find("BloodSound").GetComponent<AudioSource>();
+        sound.loop = true;
+        sound.Play();
         Device.Click("Help");
         Assert.Equal(0f, Time.timeScale);
+        Assert.False(sound.isPlaying);
         Advertisement.nextResult = ShowResult.Skipped;
         Device.Click("Watch");
         Assert.Equal(1f, Time.timeScale);
+        Assert.True(sound.isPlaying);
         Assert.False(icon.gameObject.activeSelf);
         Device.Wait(10);
         Device.Click("Help");

@@ -107,6 +107,7 @@ public class MechanicsTests : GameTest
         for (int i = 0; i < 200 && Mines() == 0; i++)
             Device.Hold("Right", 1);
         Assert.Equal(8, Mines());
+        Assert.Contains(Find<BombSounds>().GetComponent<AudioSource>().playedClips, c => c.name == "bomb");
         Go(8f);
         Assert.True(Until(() => Object.FindObjectsOfType<Laser>().Length > 0, 150));
         Assert.Equal(8, Object.FindObjectsOfType<Laser>().Length);
