@@ -23,7 +23,7 @@ namespace Example
                     if (!Device.Run(line))
                         Console.WriteLine("? hold <Left|Right|Jump|Hands>[+...] [frames] | click <name>[#n] | toggle <name> [on|off] | slider <name> <value> | type <name> <text> | point <name> | wait <frames|seconds s>");
                 }
-                catch (ArgumentException e)
+                catch (Exception e) when (e is ArgumentException || e is FormatException || e is NullReferenceException)
                 {
                     Console.WriteLine("? " + e.Message);
                 }
