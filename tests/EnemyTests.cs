@@ -5,22 +5,7 @@ using Xunit;
 
 public class EnemyTests : GameTest
 {
-    static void Play(string name, params string[] map)
-    {
-        Levels.RegisterLevel(name, map);
-        Load(name);
-    }
-
-    static bool WaitFor(Func<bool> done, int max = 300)
-    {
-        for (int i = 0; i < max && !done(); i++)
-            Device.Wait(1);
-        return done();
-    }
-
     static Color SignalOf(Component c) => c.GetComponentInChildren<Signal>().GetComponent<SpriteRenderer>().color;
-
-    static int Health => Player.GetComponent<PlayerHealth>().health;
 
     [Fact]
     public void ABadHeadTurnsAtAWallRunsAtThePlayerItSeesAndDiesOnSpikesCounted()
@@ -29,10 +14,10 @@ public class EnemyTests : GameTest
         var head = Find<BadHead>();
         Assert.Equal(1, head.transform.localScale.x);
         Assert.Equal(Color.green, SignalOf(head));
-        Assert.True(WaitFor(() => SignalOf(head) == Color.red));
+        Assert.True(Until(() => SignalOf(head) == Color.red));
         Device.Wait(8);
         Assert.True(head.GetComponent<Rigidbody2D>().velocity.x > 3);
-        Assert.True(WaitFor(() => head == null, 100));
+        Assert.True(Until(() => head == null, 100));
         Assert.Equal(1, Compose.Get(Find<LevelManager>(), "enemies"));
         Assert.Equal(100, Health);
         Assert.Empty(EngineHost.errors);
@@ -47,14 +32,14 @@ public class EnemyTests : GameTest
         var launcher = turret.GetComponentInChildren<BulletLauncher>();
         Assert.True(Vector2.Angle(gun.up, Vector2.up) < 1);
         Device.Hold("Right", 10);
-        Assert.True(WaitFor(() => Find<Rocket>() != null, 150));
+        Assert.True(Until(() => Find<Rocket>() != null, 150));
         var rocket = Find<Rocket>();
         var launched = Time.time;
         Assert.True(Vector2.Angle(gun.up, Player.transform.position - gun.position) < 15);
         Assert.Equal(Player.transform, rocket.target);
         Assert.False(launcher.isReady);
         Assert.Null(launcher.Launch());
-        Assert.True(WaitFor(() => rocket == null, 100));
+        Assert.True(Until(() => rocket == null, 100));
         Assert.Equal(60, Health);
         EngineHost.Seconds(launched + 2.9f - Time.time);
         Assert.False(launcher.isReady);
@@ -107,10 +92,10 @@ public class EnemyTests : GameTest
     {
         Play("TF", "#            #", "#            #", "#P   f       #", "##############");
         var frog = Find<Frog>();
-        Assert.True(WaitFor(() => frog.GetComponent<Rigidbody2D>().velocity.y > 5, 100));
+        Assert.True(Until(() => frog.GetComponent<Rigidbody2D>().velocity.y > 5, 100));
         Assert.Equal(Color.red, SignalOf(frog));
         Play("TM", "#            #", "#            #", "#P   m       #", "##############");
-        Assert.True(WaitFor(() => Find<Rocket>() != null, 100));
+        Assert.True(Until(() => Find<Rocket>() != null, 100));
         Assert.Equal(Player.transform, Find<Rocket>().target);
         Assert.Equal(Color.red, SignalOf(Find<MissileSlider>()));
     }
@@ -119,13 +104,13 @@ public class EnemyTests : GameTest
     public void ShotsFallOnAPlayerBelowHurtItAndVanishOnWhatTheyHit()
     {
         Play("TS", "#########", "#   q   #", "#       #", "#       #", "#       #", "#       #", "#   P   #", "#########");
-        Assert.True(WaitFor(() => Find<Shot>() != null, 50));
+        Assert.True(Until(() => Find<Shot>() != null, 50));
         Device.Hold("Right", 15);
         Device.Wait(30);
         Assert.Null(Find<Shot>());
         Assert.Equal(100, Health);
         Device.Hold("Left", 15);
-        Assert.True(WaitFor(() => Health < 100, 80));
+        Assert.True(Until(() => Health < 100, 80));
         Assert.Equal(75, Health);
         Device.Wait(1);
         Assert.Null(Find<Shot>());

@@ -27,6 +27,8 @@ public abstract class GameTest : IDisposable
 
     protected static Player Player => Device.LocalPlayer();
 
+    protected static int Health => Player.GetComponent<PlayerHealth>().health;
+
     protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
@@ -39,6 +41,21 @@ public abstract class GameTest : IDisposable
         for (int i = 0; i < 400 && Open<T>() == null; i++)
             Device.Hold("Right", 1);
         Device.Wait(15);
+    }
+
+    // Waits frame by frame until done, at most the given frames; false when it never was.
+    protected static bool Until(Func<bool> done, int frames = 300)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+            Device.Wait(1);
+        return done();
+    }
+
+    // Registers a level of the grid characters and loads it.
+    protected static void Play(string name, params string[] map)
+    {
+        Levels.RegisterLevel(name, map);
+        Load(name);
     }
 
     // Loads a scene the way the game does and lets its objects start.

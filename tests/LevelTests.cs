@@ -15,12 +15,6 @@ public class LevelTests : GameTest
 
     static int Dust(string name) => Player.transform.Find(name).GetComponent<ParticleSystem>().playCount;
 
-    static void Play(string name, params string[] map)
-    {
-        Levels.RegisterLevel(name, map);
-        Load(name);
-    }
-
     static void HoldUntil(string buttons, System.Func<bool> done, int max = 300)
     {
         for (int i = 0; i < max && !done(); i++)

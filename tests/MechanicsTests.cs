@@ -7,27 +7,12 @@ using Object = UnityEngine.Object;
 
 public class MechanicsTests : GameTest
 {
-    static int Health => Player.GetComponent<PlayerHealth>().health;
-
     static float X => Player.transform.position.x;
-
-    static void Map(params string[] rows)
-    {
-        Levels.RegisterLevel("T", rows);
-        Load("T");
-    }
 
     static void Go(float x)
     {
         for (int i = 0; i < 300 && Mathf.Abs(X - x) > 0.2f; i++)
             Device.Hold(X < x ? "Right" : "Left", 1);
-    }
-
-    static bool Until(Func<bool> done, int frames = 300)
-    {
-        for (int i = 0; i < frames && !done(); i++)
-            Device.Wait(1);
-        return done();
     }
 
     static bool Armed(Component mine) => mine.GetComponentInChildren<Signal>().GetComponent<SpriteRenderer>().color == Color.red;
@@ -37,7 +22,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void AMineArmsWhenThePlayerComesNearThenExplodesHurtingAndPushingIt()
     {
-        Map("#          #", "# P    o   #", "############");
+        Play("T", "#          #", "# P    o   #", "############");
         var mine = Find<ExplodingMine>();
         for (int i = 0; i < 100 && !Armed(mine); i++)
             Device.Hold("Right", 1);
@@ -54,7 +39,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ABoxExplodesAfterItsDelayOnceItsHealthIsGoneHurtingWhatIsNear()
     {
-        Map("#        #", "# P x    #", "##########");
+        Play("T", "#        #", "# P x    #", "##########");
         var box = Find<ExplosionBox>();
         var health = box.GetComponent<BoxHealth>();
         var hitbox = box.transform.Find("Hitbox").GetComponent<BoxCollider2D>();
@@ -72,7 +57,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void AStaticLaserSwitchesOnAndOffAndHurtsOnlyWhileOn()
     {
-        Map("#     #", "# P z##", "#######");
+        Play("T", "#     #", "# P z##", "#######");
         Device.Hold("Right", 60);
         var laser = Find<StaticLaser>();
         Assert.True(Until(() => !laser.working));
@@ -90,7 +75,7 @@ public class MechanicsTests : GameTest
     [InlineData('e', 25)]
     public void ATripwireAndAnElectroMineHurtThePlayerPassing(char hazard, int damage)
     {
-        Map("#       #", "# P  " + hazard + " ##", "#########");
+        Play("T", "#       #", "# P  " + hazard + " ##", "#########");
         Device.Hold("Right", 90);
         Device.Wait(60);
         Assert.Equal(100 - damage, Health);
@@ -99,7 +84,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void BombsFireOnceTheDownsideOneLaunchingArmedMinesTheUpsideOneLinkingItsChargesWithLasers()
     {
-        Map("################", "#    u         #", "#              #", "#              #", "# P         d  #", "################");
+        Play("T", "################", "#    u         #", "#              #", "#              #", "# P         d  #", "################");
         int Mines() => Object.FindObjectsOfType<ExplodingMine>().Length;
         Go(5.5f);
         Assert.True(Until(() => Named("Charge(Clone)") > 0, 20));
@@ -125,7 +110,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void AnItemInReachIsCarriedAtTheHandAndThrownTowardTheFacing()
     {
-        Map("#          #", "# P  i     #", "############");
+        Play("T", "#          #", "# P  i     #", "############");
         var item = Find<ThrowableItem>();
         var hands = Player.GetComponent<Hands>();
         Go(4.8f);
@@ -146,7 +131,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ABombInHandArmsWhenThrownAndDetonatesWhileAMineTakenIsDisarmedAndTurnedOnEnemies()
     {
-        Map("#             #", "# P B     n   #", "###############");
+        Play("T", "#             #", "# P B     n   #", "###############");
         var bomb = Find<BombItem>();
         var detector = bomb.GetComponent<DetectorBase>();
         Go(4f);
@@ -171,7 +156,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ACarriedShieldTakesTheBlastOfAMineInFront()
     {
-        Map("#           #", "# P h    o  #", "#############");
+        Play("T", "#           #", "# P h    o  #", "#############");
         var shield = Find<Shield>();
         Go(4f);
         Device.Hold("Hands", 1);
@@ -188,7 +173,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ASwitchOpensItsDoorAndABodyFallingInWaterMakesAWave()
     {
-        Map("#            #", "#            #", "#            #", "# P w  D     #", "########~~~###", "##############");
+        Play("T", "#            #", "#            #", "#            #", "# P w  D     #", "########~~~###", "##############");
         var water = Find<Water2D>();
         Go(9.5f);
         Assert.True(Find<Door>() == null);
@@ -200,7 +185,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void TheNthSwitchOpensTheNthDoorOnce()
     {
-        Map("#             #", "#             #", "#             #", "# P w D  w D  #", "###############");
+        Play("T", "#             #", "#             #", "#             #", "# P w D  w D  #", "###############");
         var doors = Object.FindObjectsOfType<Door>().OrderBy(d => d.transform.position.x).ToArray();
         Go(5f);
         Assert.True(doors[0] == null && doors[1] != null);
@@ -212,7 +197,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ARopeBuildsSegmentsBetweenItsNodesAndItsLineFollowsThem()
     {
-        Map("#        #", "# P   r  #", "##########");
+        Play("T", "#        #", "# P   r  #", "##########");
         var rope = Find<Rope2D>();
         var line = rope.GetComponent<LineRenderer>();
         Assert.Equal(10, rope.transform.childCount);
@@ -227,7 +212,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ARingCheersOnlyADropThroughIt()
     {
-        Map("#           #", "#           #", "#       O   #", "#           #", "# P  O      #", "#############");
+        Play("T", "#           #", "#           #", "#       O   #", "#           #", "# P  O      #", "#############");
         Go(7f);
         Assert.NotEqual("Goal!", Find<Toast>().toastText.text);
         Go(8.5f);
@@ -240,7 +225,7 @@ public class MechanicsTests : GameTest
     [Fact]
     public void ZonesShowTheirPanelOrDialogWhileThePlayerIsInsideAndTheEasyButtonRunsAway()
     {
-        Map("#              #", "#      N       #", "#              #", "# P  F    L    #", "################");
+        Play("T", "#              #", "#      N       #", "#              #", "# P  F    L    #", "################");
         var panel = (FloatingPanel)Compose.Get(Find<FloatingPanelTrigger>(), "floatingPanel");
         var cam = Find<CameraFollow>();
         Go(5.5f);
