@@ -176,6 +176,8 @@ public class MyNetworkManager : NetworkManager {
 
         if(!NetworkServer.active) {
             networkManager.StartHost();
+
+            client.RegisterHandler(SeedMsgId, OnSyncSeed);
         }
     }
 

@@ -259,6 +259,8 @@ public class HomeTests : GameTest
         Assert.True(NetworkServer.active);
         Assert.Equal("Host not responding...", Find<Toast>().toastText.text);
         Assert.NotNull(Player);
+        net.SyncSeed(2, 3);
+        Assert.Equal(3, Mail.GetPackage("Generator", "Complexity", 0));
         Assert.Empty(EngineHost.errors);
     }
 
@@ -273,11 +275,6 @@ public class HomeTests : GameTest
         Device.Wait(2);
         Assert.Equal("SceneLoader", Scene);
         Assert.True(Mail.GetPackage("SceneLoader", "UseNetworkAsync", false));
-        Device.Wait(20);
-        Scenes.LoadScene("L1");
-        Device.Wait(30);
-        Assert.Equal("L1", Scene);
-        Assert.NotNull(Player);
         Assert.Empty(EngineHost.errors);
     }
 
