@@ -15,6 +15,8 @@ namespace UnityEngine
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static Dictionary<long, Pair> touching = new Dictionary<long, Pair>(), inside = new Dictionary<long, Pair>();
+        // The pairs pushed apart during this step: they touch in it even when they part again before its end.
+        static Dictionary<long, Pair> pushed = new Dictionary<long, Pair>();
         static HashSet<GameObject> listeners;
         static readonly Dictionary<Transform, Place> places = new Dictionary<Transform, Place>(ReferenceEqualityComparer.Instance);
         static int stamp;
@@ -197,6 +199,7 @@ namespace UnityEngine
                     if (o.s.max.x >= x0 && o.s.min.x <= x1 && o.s.max.y >= y0 && o.s.min.y <= y1 && !ReferenceEquals(o.body, b))
                         b.near.Add(o);
             }
+            pushed = new Dictionary<long, Pair>();
             foreach (var b in moving)
             {
                 bool dynamic = b.bodyType == RigidbodyType2D.Dynamic;
@@ -212,7 +215,7 @@ namespace UnityEngine
                         Resolve(b, axis, d);
                 }
             }
-            var nowTouching = new Dictionary<long, Pair>();
+            var nowTouching = pushed;
             var nowInside = new Dictionary<long, Pair>();
             foreach (var b in owners)
                 foreach (var c in b.cols)
@@ -284,6 +287,7 @@ namespace UnityEngine
         {
             var ob = o.body;
             var v = b.velocity;
+            Add(pushed, c, o);
             if (Dynamic(ob))
             {
                 Move(b, Along(axis, amount * 0.5f));
