@@ -1,5 +1,5 @@
 public enum EnemyState
 {
-    Active,
-    Passive
+    Passive,
+    Active
 }

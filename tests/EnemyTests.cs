@@ -8,13 +8,18 @@ public class EnemyTests : GameTest
     static Color SignalOf(Component c) => c.GetComponentInChildren<Signal>().GetComponent<SpriteRenderer>().color;
 
     [Fact]
-    public void ABadHeadTurnsAtAWallRunsAtThePlayerItSeesAndDiesOnSpikesCounted()
+    public void ABadHeadTurnsAtAWallRunsAtThePlayerItSeesHurtsItInTheOpenAndDiesOnSpikesCounted()
     {
+        Play("T16", "#                #", "#b      P        #", "##################");
+        Assert.True(Until(() => Health < 100));
+        Assert.True(Player.transform.position.x < 14);
         Play("T16", "#          #", "#b      P  #", "####^#######", "############");
         var head = Find<BadHead>();
         Assert.Equal(1, head.transform.localScale.x);
         Assert.Equal(Color.green, SignalOf(head));
+        Assert.Equal(EnemyState.Passive, head.currentState);
         Assert.True(Until(() => SignalOf(head) == Color.red));
+        Assert.Equal(EnemyState.Active, head.currentState);
         Device.Wait(8);
         Assert.True(head.GetComponent<Rigidbody2D>().velocity.x > 3);
         Assert.True(Until(() => head == null, 100));

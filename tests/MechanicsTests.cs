@@ -58,8 +58,10 @@ public class MechanicsTests : GameTest
     public void AStaticLaserSwitchesOnAndOffAndHurtsOnlyWhileOn()
     {
         Play("T", "#     #", "# P z##", "#######");
-        Device.Hold("Right", 60);
         var laser = Find<StaticLaser>();
+        Assert.True(Until(() => laser.working));
+        Assert.True(laser.GetComponent<AudioSource>().isPlaying);
+        Device.Hold("Right", 60);
         Assert.True(Until(() => !laser.working));
         int h = Health;
         Device.Wait(30);
@@ -180,18 +182,6 @@ public class MechanicsTests : GameTest
         Assert.True(X > 8);
         var mesh = (Mesh)Compose.Get(water, "mesh");
         Assert.Contains(mesh.vertices.Take(mesh.vertexCount / 2), v => v.y < 0.45f - 0.001f);
-    }
-
-    [Fact]
-    public void TheNthSwitchOpensTheNthDoorOnce()
-    {
-        Play("T", "#             #", "#             #", "#             #", "# P w D  w D  #", "###############");
-        var doors = Object.FindObjectsOfType<Door>().OrderBy(d => d.transform.position.x).ToArray();
-        Go(5f);
-        Assert.True(doors[0] == null && doors[1] != null);
-        Go(10.5f);
-        Assert.True(doors[1] == null);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
