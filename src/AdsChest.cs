@@ -27,6 +27,8 @@ public class AdsChest : MonoBehaviour
 
     private float updateTime = 5;
 
+    private Sequence squash, polling;
+
 	private void Awake()
     {
         // Applies the current remote value right away, not only on the next update. A missing key
@@ -48,14 +50,14 @@ public class AdsChest : MonoBehaviour
 	{
         content.localScale = new Vector3(1f, 1.05f, 1f);
 
-        // A squash-and-stretch loop that runs forever, half a second per cycle.
-        DOTween.Sequence().Append(content.DOScale(new Vector3(1.05f, 0.95f, 1f), 0.25f).SetEase(Ease.InOutSine))
+        // A squash-and-stretch loop, half a second per cycle, until the chest is destroyed.
+        squash = DOTween.Sequence().Append(content.DOScale(new Vector3(1.05f, 0.95f, 1f), 0.25f).SetEase(Ease.InOutSine))
                           .Append(content.DOScale(new Vector3(1f, 1.05f, 1f), 0.25f).SetEase(Ease.InOutSine))
                           .SetLoops(-1);
 
-        // Polls every updateTime seconds (5). The chest shows only while the reward has reloaded
-        // and an ad is available, and hides otherwise. isActive stops repeated toggling.
-        DOTween.Sequence().AppendCallback(() =>
+        // Polls every updateTime seconds (5) until destroyed. The chest shows only while the reward
+        // has reloaded and an ad is available, and hides otherwise. isActive stops repeated toggling.
+        polling = DOTween.Sequence().AppendCallback(() =>
         {
             if (isReady && adsPanel.IsAdsReady())
             {
@@ -72,6 +74,13 @@ public class AdsChest : MonoBehaviour
                 }
             }
         }).AppendInterval(updateTime).SetLoops(-1);
+    }
+
+    private void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+        squash.Kill();
+        polling.Kill();
     }
 
 	[Messenger.Handler(Events.OnAdsShowed)]

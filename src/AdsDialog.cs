@@ -16,6 +16,11 @@ public class AdsDialog : Dialog
 
         HandleRemoteUpdate();
     }   
+
+    private void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+    }
     
     private void HandleRemoteUpdate()
     {

@@ -51,7 +51,7 @@ using UnityEngine;
 				}
 
 				// fire bullets
-				if ( bulletLauncher.isReady && Vector2.Angle ( dir, gun.TransformDirection(Vector3.up) ) < maxAttackAngle / 2 )
+				if ( !gunLocked && bulletLauncher.isReady && Vector2.Angle ( dir, gun.TransformDirection(Vector3.up) ) < maxAttackAngle / 2 )
 				{
 					// Fires only within half of maxAttackAngle: 30 allows 15 degrees off the gun's
 					// up axis.

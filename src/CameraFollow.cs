@@ -106,7 +106,7 @@ public partial class CameraFollow : SceneSingleton<CameraFollow>
         observer = DOTween.Sequence()
                           .Append(transform.DOMove(pos, flyTime).SetEase(Ease.InOutSine))
                           .AppendInterval(stayTime)
-                          .Append(transform.DOMove(targetPosition, flyTime).SetEase(Ease.InOutSine))
+                          .Append(transform.DOMove(targetPosition + offset, flyTime).SetEase(Ease.InOutSine))
                           .AppendCallback(() =>
                           {
                               isLocked = false;
@@ -117,7 +117,7 @@ public partial class CameraFollow : SceneSingleton<CameraFollow>
     {
         observer.Kill();
 
-        transform.DOMove(targetPosition, flyTime).SetEase(Ease.InOutSine);
+        transform.DOMove(targetPosition + offset, flyTime).SetEase(Ease.InOutSine);
     }
 
     public void SetTargetWithAnimation(Transform nextTarget, float flyTime)

@@ -11,6 +11,8 @@ public class Chest : MonoBehaviour
 
 	private ChestDialog chestDialog;
 
+	private Sequence squash;
+
 	private void Awake()
 	{
 		// Hidden in any hosted or joined session. Awake still continues after SetActive(false), so
@@ -33,10 +35,15 @@ public class Chest : MonoBehaviour
     {
         content.localScale = new Vector3(1f, 1.05f, 1f);
 
-        DOTween.Sequence().Append(content.DOScale(new Vector3(1.05f, 0.95f, 1f), 0.25f).SetEase(Ease.InOutSine))
+        squash = DOTween.Sequence().Append(content.DOScale(new Vector3(1.05f, 0.95f, 1f), 0.25f).SetEase(Ease.InOutSine))
                           .Append(content.DOScale(new Vector3(1f, 1.05f, 1f), 0.25f).SetEase(Ease.InOutSine))
                           .SetLoops(-1);
     }
+
+	private void OnDestroy()
+	{
+		squash.Kill();
+	}
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{

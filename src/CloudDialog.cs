@@ -97,8 +97,9 @@ public class CloudDialog : Dialog
 
                 GameManager.Instance.SaveToCloud(filename, preview.EncodeToPNG(), (suc) =>
                 {
-                    // This runs for any save result, because suc is not read.
-                    Toast.Show(Singleton<LocalizationService>.Instance.GetTextByKey(savedTextKey));
+                    // Only a successful save shows the toast.
+                    if (suc)
+                        Toast.Show(Singleton<LocalizationService>.Instance.GetTextByKey(savedTextKey));
                     UpdateDialog();
                 });
             }

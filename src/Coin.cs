@@ -16,10 +16,10 @@ public partial class Coin : NetworkBehaviour
 
     private void Start()
     {
-        // Random.value is in [0, 1] and is written to the material's _Random property.
+        // Random.value is in [0, 1] and is written to this coin's own material's _Random property.
         random = Random.value;
         renderer = GetComponent<Renderer>();
-        renderer.sharedMaterial.SetFloat("_Random", random);
+        renderer.material.SetFloat("_Random", random);
 
         start = transform.position;
     }

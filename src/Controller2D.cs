@@ -23,6 +23,8 @@ public partial class Controller2D : MonoBehaviour {
     {
         collider = GetComponent<BoxCollider2D>();
         rigidbody = GetComponent<Rigidbody2D>();
+        // Faces right until the first horizontal move, so the wall rays have a side from the start.
+        collisions.faceDir = 1;
         // Ray spacing is worked out once here, so a later change to the collider size does not
         // change the rays.
         CalculateRaySpacing ();

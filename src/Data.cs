@@ -122,7 +122,7 @@ public class Data
 		[JsonProperty("current_skin")]
 		public int skinId;
 
-        [JsonProperty("tutorial", DefaultValueHandling = DefaultValueHandling.Ignore)][DefaultValue(true)]
+        [JsonProperty("tutorial", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)][DefaultValue(true)]
         public bool tutorial;
 
 		[JsonProperty("unlocked_levels")]

@@ -50,6 +50,7 @@ public class Dialog : MonoBehaviour
 
         OnHide();
 
+        animation.Kill();
         // isActive stays true until this tween ends, so a Show during the shrink is ignored.
         animation = DOTween.Sequence().Append(transform.DOScale(Vector3.zero, animationTime).SetEase(hideEase)).AppendCallback(() =>
         {

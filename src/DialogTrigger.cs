@@ -16,8 +16,10 @@ public class DialogTrigger : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        // Only the local player's object opens the dialog, not copies of remote players.
-        if (!other.GetComponent<NetworkIdentity>().isLocalPlayer)
+        // Only the local player's object opens the dialog, not copies of remote players or other
+        // bodies.
+        var identity = other.GetComponent<NetworkIdentity>();
+        if (identity == null || !identity.isLocalPlayer)
             return;
         if (offlineOnly && MyNetworkManager.instance.hostEnabled)
             return;
@@ -28,10 +30,18 @@ public class DialogTrigger : MonoBehaviour
     }
 
     /// <summary>
-    /// Hide does nothing if the dialog is not open, so any exit is harmless.
+    /// Only the local player's leaving closes the dialog, or a body that is gone (the local one is
+    /// replaced on respawn). Hide does nothing if it is not open.
     /// </summary>
     void OnTriggerExit2D(Collider2D other)
     {
+        if (other != null)
+        {
+            var identity = other.GetComponent<NetworkIdentity>();
+            if (identity == null || !identity.isLocalPlayer)
+                return;
+        }
+
         dialog.Hide();
     }
 

@@ -37,7 +37,8 @@ using UnityEngine.Networking;
 	            
 				// Direction runs from the mine's pivot to the collider's pivot, not to contact
 				// points.
-				res.attachedRigidbody.AddForce ( force * ( res.transform.position - transform.position ).normalized, ForceMode2D.Impulse );
+				if ( res.attachedRigidbody != null )
+					res.attachedRigidbody.AddForce ( force * ( res.transform.position - transform.position ).normalized, ForceMode2D.Impulse );
 			}
 		}
 

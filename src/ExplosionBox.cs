@@ -56,7 +56,8 @@ public class ExplosionBox : MineBase
             // The push falls off linearly to zero at the rim. With radius 5 and force 5, a body at
             // distance 2 gets an impulse of 3.
             float f = repulsionForce * (1 - dist / repulsionRadius);
-            r.attachedRigidbody.AddForce(f * (r.transform.position - transform.position).normalized, ForceMode2D.Impulse);
+            if (r.attachedRigidbody != null)
+                r.attachedRigidbody.AddForce(f * (r.transform.position - transform.position).normalized, ForceMode2D.Impulse);
         }
     }
 }

@@ -25,11 +25,14 @@ public partial class FloatingPanel : MonoBehaviour {
         OnShow();
         gameObject.SetActive(true);
         DOTween.Sequence().Append(transform.DOScale(Vector3.one, 0.15f)).AppendCallback(() => OnShowed());
-        // The camera target and offset are saved here for Hide to restore. Show and Hide must
-        // alternate, or a second Show records the panel itself as the target.
-        lastTarget = SceneSingleton<CameraFollow>.sceneInstance.target;
+        // The camera target and offset are saved here for Hide to restore, unless the camera
+        // already follows this panel (a second Show before Hide).
+        if (SceneSingleton<CameraFollow>.sceneInstance.target != transform)
+        {
+            lastTarget = SceneSingleton<CameraFollow>.sceneInstance.target;
+            lastOffset = SceneSingleton<CameraFollow>.sceneInstance.offset;
+        }
         SceneSingleton<CameraFollow>.sceneInstance.SetTarget(transform);
-        lastOffset = SceneSingleton<CameraFollow>.sceneInstance.offset;
         // The camera follows the panel, raised by offsetY.
         SceneSingleton<CameraFollow>.sceneInstance.offset.y = offsetY;
     }

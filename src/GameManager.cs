@@ -103,8 +103,8 @@ public class GameManager : ISSingleton<GameManager>
                                  // successful upload.
                                  data.cloudSaveTime = DateTime.Now;
                                  Save();
-                                 callback(success);
                              }
+                             callback(success);
                          } );
         }
     }

@@ -45,7 +45,8 @@ public class LauncherTurret : EnemyBase
 
             // Fires only within half the cone on each side of the barrel, e.g. 30 allows 15
             // degrees.
-            if (bulletLauncher.isReady && Vector2.Angle(targetDirection, gun.TransformDirection(Vector3.up)) < maxAttackAngle/2)
+            // A locked gun is already in an attack, so no second one starts.
+            if (!gunLocked && bulletLauncher.isReady && Vector2.Angle(targetDirection, gun.TransformDirection(Vector3.up)) < maxAttackAngle/2)
             {
                 StartCoroutine("AttackIteration");
             }

@@ -61,7 +61,8 @@ public class MissileSlider : EnemyBase
             SetHorizontalVelocity(CalculateVelocity());
         }
 
-        if (fieldDetector.detected && bulletLauncher.isReady)
+        // canMove is false for a whole attack, so no second one starts.
+        if (fieldDetector.detected && bulletLauncher.isReady && canMove)
         {
             StartCoroutine("AttackIteration");
         }

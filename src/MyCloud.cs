@@ -44,6 +44,8 @@ public static class MyCloud {
                 savedGameClient.CommitUpdate(game, updatedMetadata, data, (status2, savedGame) => {
                     callback(status2 == SavedGameRequestStatus.Success);
                 });                
+            } else {
+                callback(false);
             }
         });
     }

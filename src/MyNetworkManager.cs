@@ -107,6 +107,8 @@ public class MyNetworkManager : NetworkManager {
         networkManager.StartHost();
 
         client.RegisterHandler(SeedMsgId, OnSyncSeed);
+
+        client.RegisterHandler(SceneMsgId, OnAsyncSceneLoaded);
     }
 
     IEnumerator StartClientWithDelay() {
@@ -115,6 +117,8 @@ public class MyNetworkManager : NetworkManager {
         networkManager.StartClient();
 
         client.RegisterHandler(SeedMsgId, OnSyncSeed);
+
+        client.RegisterHandler(SceneMsgId, OnAsyncSceneLoaded);
     }
 
     public void StopMyHost() {
@@ -178,6 +182,8 @@ public class MyNetworkManager : NetworkManager {
             networkManager.StartHost();
 
             client.RegisterHandler(SeedMsgId, OnSyncSeed);
+
+            client.RegisterHandler(SceneMsgId, OnAsyncSceneLoaded);
         }
     }
 

@@ -45,7 +45,7 @@ public class ParticleTurret : MonoBehaviour
                 gun.rotation = Quaternion.RotateTowards(gun.rotation, targetRotation, rotationSpeed * Time.deltaTime);
             }
 
-            if (particleLauncher.isReady && Vector2.Angle(targetDirection, gun.TransformDirection(Vector3.up)) < maxAttackAngle/2)
+            if (!gunLocked && particleLauncher.isReady && Vector2.Angle(targetDirection, gun.TransformDirection(Vector3.up)) < maxAttackAngle/2)
             {
                 StartCoroutine("AttackIteration");
             }

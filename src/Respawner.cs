@@ -129,12 +129,12 @@ public partial class Respawner : NetworkBehaviour
     #region Hook
 
     /// <summary>
-    /// Writing through this property sets currentPlayer, which OnSerialize sends to clients under
-    /// dirty bit 1.
+    /// Writing through this property sets currentPlayer and marks dirty bit 1, under which
+    /// OnSerialize sends it to clients.
     /// </summary>
     public GameObject NetworkcurrentPlayer
     {
-        set { currentPlayer = value; }
+        set { SetDirtyBit(1u); currentPlayer = value; }
         get { return currentPlayer; }
     }
 

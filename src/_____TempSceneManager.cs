@@ -1,7 +1,7 @@
 using UnityEngine.Networking;
 
 public class _____TempSceneManager : NetworkBehaviour {
-    void Awake() {
+    public override void OnStartClient() {
         gameObject.SetActive(isServer);
     }
 

@@ -39,6 +39,7 @@ public class BootTests : GameTest
         World.Boot();
         var loaded = GameManager.Data;
         Assert.Equal(1, loaded.main.coins);
+        Assert.True(loaded.main.tutorial);
         Assert.Equal(new[] { 1, 2 }, loaded.main.levels.Select(l => l.id));
         Assert.Equal(data.main.skins.Select(s => s.id), loaded.main.skins.Select(s => s.id));
         Assert.Equal(2, loaded.main.skins.Count);

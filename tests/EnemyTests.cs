@@ -50,6 +50,10 @@ public class EnemyTests : GameTest
         Assert.False(launcher.isReady);
         EngineHost.Seconds(0.2f);
         Assert.True(launcher.isReady);
+        Assert.True(Until(() => Find<Rocket>() != null, 150));
+        Player.transform.position = new Vector3(1.5f, Player.transform.position.y);
+        Device.Wait(5);
+        Assert.True((bool)Compose.Get(turret, "gunLocked"));
         Assert.Empty(EngineHost.errors);
     }
 
@@ -103,6 +107,9 @@ public class EnemyTests : GameTest
         Assert.True(Until(() => Find<Rocket>() != null, 100));
         Assert.Equal(Player.transform, Find<Rocket>().target);
         Assert.Equal(Color.red, SignalOf(Find<MissileSlider>()));
+        Player.transform.position = new Vector3(12.5f, Player.transform.position.y);
+        Device.Wait(5);
+        Assert.False((bool)Compose.Get(Find<MissileSlider>(), "canMove"));
     }
 
     [Fact]

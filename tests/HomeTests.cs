@@ -198,6 +198,9 @@ public class HomeTests : GameTest
         Assert.Single(Directory.GetFiles(Path.Combine(dataPath, "savedgames"), "*.png"));
         Assert.Equal("Game saved", Find<Toast>().toastText.text);
         Assert.InRange((System.DateTime.Now - GameManager.Data.cloudSaveTime).TotalSeconds, 0, 5);
+        bool? saved = null;
+        GameManager.Instance.SaveToCloud("no such name", new byte[0], s => saved = s);
+        Assert.False(saved);
         GameManager.Data.main.coins = 0;
         Device.Hold("Left", 30);
         WalkTo<CloudDialog>();
@@ -234,6 +237,9 @@ public class HomeTests : GameTest
         Assert.False(net.hostEnabled);
         Assert.True(NetworkServer.active);
         Assert.NotNull(Player);
+        net.LoadScene("L1");
+        Device.Wait(2);
+        Assert.Equal("SceneLoader", Scene);
         Assert.Empty(EngineHost.errors);
     }
 
@@ -261,6 +267,9 @@ public class HomeTests : GameTest
         Assert.NotNull(Player);
         net.SyncSeed(2, 3);
         Assert.Equal(3, Mail.GetPackage("Generator", "Complexity", 0));
+        net.LoadScene("L1");
+        Device.Wait(2);
+        Assert.Equal("SceneLoader", Scene);
         Assert.Empty(EngineHost.errors);
     }
 

@@ -106,6 +106,7 @@ public class LevelTests : GameTest
         Device.Hold("Jump", 1);
         Assert.True(Vector3.Distance(start, Player.transform.position) < 0.05f);
         Assert.Equal(Color.green, Player.GetComponent<SpriteRenderer>().color);
+        Assert.True(Find<Respawner>().OnSerialize(new UnityEngine.Networking.NetworkWriter(), false));
         Device.Wait(1);
         Assert.Equal(100, Player.GetComponent<PlayerHealth>().health);
         Assert.Empty(EngineHost.errors);

@@ -19,11 +19,15 @@ public class MechanicsTests : GameTest
 
     static int Named(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
+    // A static collider, with no rigidbody, on a layer that blasts push.
+    static void Post(float x) => Compose.Box(Compose.Obj("Post", null, x, 1.5f, Compose.Enemy), 0.5f, 0.5f);
+
     [Fact]
     public void AMineArmsWhenThePlayerComesNearThenExplodesHurtingAndPushingIt()
     {
         Play("T", "#          #", "# P    o   #", "############");
         var mine = Find<ExplodingMine>();
+        Post(8.5f);
         for (int i = 0; i < 100 && !Armed(mine); i++)
             Device.Hold("Right", 1);
         Assert.True(Armed(mine));
@@ -41,6 +45,7 @@ public class MechanicsTests : GameTest
     {
         Play("T", "#        #", "# P x    #", "##########");
         var box = Find<ExplosionBox>();
+        Post(6.5f);
         var health = box.GetComponent<BoxHealth>();
         var hitbox = box.transform.Find("Hitbox").GetComponent<BoxCollider2D>();
         health.ApplyDamage(10, default);
@@ -222,10 +227,21 @@ public class MechanicsTests : GameTest
         Assert.True(panel.gameObject.activeSelf);
         Assert.Equal(panel.transform, cam.target);
         Assert.Contains("Tip: The exit is just ahead!", Device.Screen());
+        var crate = Compose.Obj("Crate", null, 5.5f, 2f);
+        Compose.Box(crate, 0.3f, 0.3f);
+        Compose.Body(crate, 0, true);
+        Device.Wait(3);
+        crate.transform.position = new Vector3(5.5f, 8f);
+        Device.Wait(3);
         Go(10.5f);
         Device.Wait(15);
         Assert.False(panel.gameObject.activeSelf);
         Assert.Equal(Player.transform, cam.target);
+        Assert.NotNull(Open<LevelsDialog>());
+        crate.transform.position = new Vector3(10.5f, 2f);
+        Device.Wait(3);
+        crate.transform.position = new Vector3(10.5f, 8f);
+        Device.Wait(15);
         Assert.NotNull(Open<LevelsDialog>());
         Go(13f);
         Device.Wait(15);
@@ -239,5 +255,6 @@ public class MechanicsTests : GameTest
         }
         Device.Click("Easy");
         Assert.True(Vector3.Distance(start, easy.transform.position) < 0.001f);
+        Assert.Empty(EngineHost.errors);
     }
 }
