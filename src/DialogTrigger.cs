@@ -18,8 +18,7 @@ public class DialogTrigger : MonoBehaviour
     {
         // Only the local player's object opens the dialog, not copies of remote players or other
         // bodies.
-        var identity = other.GetComponent<NetworkIdentity>();
-        if (identity == null || !identity.isLocalPlayer)
+        if (!IsLocalPlayer(other))
             return;
         if (offlineOnly && MyNetworkManager.instance.hostEnabled)
             return;
@@ -35,14 +34,16 @@ public class DialogTrigger : MonoBehaviour
     /// </summary>
     void OnTriggerExit2D(Collider2D other)
     {
-        if (other != null)
-        {
-            var identity = other.GetComponent<NetworkIdentity>();
-            if (identity == null || !identity.isLocalPlayer)
-                return;
-        }
+        if (other != null && !IsLocalPlayer(other))
+            return;
 
         dialog.Hide();
+    }
+
+    static bool IsLocalPlayer(Collider2D other)
+    {
+        var identity = other.GetComponent<NetworkIdentity>();
+        return identity != null && identity.isLocalPlayer;
     }
 
 }
