@@ -16,14 +16,14 @@ public class ExplosionBox : MineBase
     [SerializeField]
     private float repulsionForce = 5;
 
-    private BoxHealth enemyHealth;
+    private BoxHealth boxHealth;
 
     protected override void Awake()
     {
         base.Awake();
 
-        enemyHealth = GetComponent<BoxHealth>();
-        enemyHealth.OnDie += OnDie;
+        boxHealth = GetComponent<BoxHealth>();
+        boxHealth.OnDie += OnDie;
     }
 
     private void OnDie()

@@ -120,12 +120,12 @@ public class GameManager : ISSingleton<GameManager>
     /// </summary>
     public bool OpenSkin(int skinId)
     {
-		var levelViewData = FindSkinViewDataById(skinId);
-		if (levelViewData == null)
+		var skinViewData = FindSkinViewDataById(skinId);
+		if (skinViewData == null)
 			return false;
 
-		var levelData = data.FindSkinDataById(skinId);
-		if (levelData != null)
+		var skinData = data.FindSkinDataById(skinId);
+		if (skinData != null)
 			return false;
 
         data.main.skins.Add(new SkinData { id = skinId });

@@ -41,7 +41,7 @@ public class LevelManager : MonoBehaviour
     /// Counts one death each time OnPlayerDied is raised.
     /// </summary>
     [Messenger.Handler(Events.OnPlayerDied)]
-    void OnPlayerRespawned()
+    void OnPlayerDied()
     {
         deaths++;
     }

@@ -204,15 +204,15 @@ public class Messenger
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class Handler : Attribute
     {
-        public Handler(string eventNameName, bool playThenDisabled = false)
+        public Handler(string eventName, bool playThenDisabled = false)
         {
-            EventName = eventNameName;
+            EventName = eventName;
             PlayThenDisabled = playThenDisabled;
         }
 
-        public Handler(Events eventNameName, bool playThenDisabled = false)
+        public Handler(Events eventName, bool playThenDisabled = false)
         {
-            EventName = eventNameName.ToString();
+            EventName = eventName.ToString();
             PlayThenDisabled = playThenDisabled;
         }
 

@@ -237,21 +237,21 @@ public partial class Respawner : NetworkBehaviour
             writer.Write(currentPlayer);
             return true;
         }
-        bool flag1 = false;
+        bool wroteDirtyBits = false;
         // Bit 1 marks currentPlayer. The mask is written once before the first dirty field, and
         // the return value says whether any field was written.
         if (((int)syncVarDirtyBits & 1) != 0)
         {
-            if (!flag1)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(syncVarDirtyBits);
-                flag1 = true;
+                wroteDirtyBits = true;
             }
             writer.Write(currentPlayer);
         }
-        if (!flag1)
+        if (!wroteDirtyBits)
             writer.WritePackedUInt32(syncVarDirtyBits);
-        return flag1;
+        return wroteDirtyBits;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -262,8 +262,8 @@ public partial class Respawner : NetworkBehaviour
             ___currentPlayerNetId = reader.ReadNetworkId();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) == 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) == 0)
             return;
         currentPlayer = reader.ReadGameObject();
     }
