@@ -83,7 +83,6 @@ using UnityEngine;
 			// Sign of localScale.x picks direction: -1 at 6 aims for -6; SmoothDamp eases there
 			// over about 0.15 s.
 			var targetVelocity = transform.localScale.x * velocity;
-			var result = Mathf.SmoothDamp ( rigidbody2D.velocity.x, targetVelocity, ref velocityXSmoothing, accelerationTime );
-			return result;
+			return Mathf.SmoothDamp ( rigidbody2D.velocity.x, targetVelocity, ref velocityXSmoothing, accelerationTime );
 		}
 	}

@@ -92,8 +92,6 @@ using UnityEngine;
 			// localScale.x sign sets direction; SmoothDamp eases the current x velocity toward it
 			// over about accelerationTime.
 			var targetVelocity = transform.localScale.x * velocity;
-			var result = Mathf.SmoothDamp ( rigidbody2D.velocity.x, targetVelocity, ref velocityXSmoothing, accelerationTime );
-			
-			return result;
+			return Mathf.SmoothDamp ( rigidbody2D.velocity.x, targetVelocity, ref velocityXSmoothing, accelerationTime );
 		}
 	}

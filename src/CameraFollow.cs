@@ -94,9 +94,7 @@ public partial class CameraFollow : SceneSingleton<CameraFollow>
         float Yoffset = Mathf.PerlinNoise(noiseOffset, noiseOffset / 2f) - 0.5f;
         // Each noise term is centred near zero. With amplitude 0.5 and half of a 1 s shake left,
         // the offset stays within about ±0.125.
-        Vector2 finalPosition = new Vector2(Xoffset, Yoffset) * amplitude * (currentTime / shakeTime);
-        
-        return finalPosition;
+        return new Vector2(Xoffset, Yoffset) * amplitude * (currentTime / shakeTime);
     }
 
     public void ShowPoint(Vector3 pos,float flyTime, float stayTime)

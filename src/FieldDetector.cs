@@ -61,7 +61,7 @@ using UnityEngine;
 			Gizmos.color = color;
 			GizmosUtils.DrawWireArc ( transform.position, -Vector3.forward, Vector3.right, 360f, ViewRadius, color );
 
-			var eulerAngle = ( float )Vector2.SignedAngle ( Vector2.right, worldDirection );
+			var eulerAngle = Vector2.SignedAngle ( Vector2.right, worldDirection );
 			var viewAngleA = DirFromAngle ( -ViewAngle / 2f + eulerAngle, false );
 			var viewAngleB = DirFromAngle ( ViewAngle / 2f + eulerAngle, false );
 

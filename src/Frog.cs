@@ -158,9 +158,7 @@ public class Frog : EnemyBase
     bool CheckFall()
     {
         // fallOffset is local, so the probe point mirrors with Flip.
-        var downRay = Physics2D.Raycast(transform.TransformPoint(fallOffset), transform.TransformVector(Vector2.down), fallDistance, layerMask);
-
-        return downRay;
+        return Physics2D.Raycast(transform.TransformPoint(fallOffset), transform.TransformVector(Vector2.down), fallDistance, layerMask);
     }
 
     void OnDrawGizmosSelected()
@@ -218,9 +216,7 @@ public class Frog : EnemyBase
 
     public override bool OnSerialize(UnityEngine.Networking.NetworkWriter writer, bool forceAll)
     {
-        bool flag = false;
-        bool flag2 = base.OnSerialize(writer, forceAll);
-        return flag || flag2;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(UnityEngine.Networking.NetworkReader reader, bool initialState)

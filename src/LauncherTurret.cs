@@ -119,9 +119,7 @@ public class LauncherTurret : EnemyBase
 
     public override bool OnSerialize(UnityEngine.Networking.NetworkWriter writer, bool forceAll)
     {
-        bool flag = false;
-        bool flag2 = base.OnSerialize(writer, forceAll);
-        return flag || flag2;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(UnityEngine.Networking.NetworkReader reader, bool initialState)

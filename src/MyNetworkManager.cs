@@ -26,8 +26,6 @@ public class MyNetworkManager : NetworkManager {
         get {
             System.Type type = typeof(NetworkManager);
             var field = type.GetField("s_LoadingSceneAsync", BindingFlags.Static | BindingFlags.NonPublic);
-            
-            var obj = field.GetValue(null);
 
             return field.GetValue(null) as AsyncOperation;
         }

@@ -164,7 +164,7 @@ public partial class Respawner : NetworkBehaviour
         // A command runs only while the server is active. Otherwise it is logged and dropped.
         if (!NetworkServer.active)
         {
-            Debug.LogError((object)"Command CmdAddPlayer called on client.");
+            Debug.LogError("Command CmdAddPlayer called on client.");
         }
         else
             ((Respawner)obj).CmdAddPlayer((int)reader.ReadPackedUInt32());
@@ -174,7 +174,7 @@ public partial class Respawner : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object)"Command CmdRespawn called on client.");
+            Debug.LogError("Command CmdRespawn called on client.");
         }
         else
             ((Respawner)obj).CmdRespawn((int)reader.ReadPackedUInt32());
@@ -184,7 +184,7 @@ public partial class Respawner : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object)"Command function CmdAddPlayer called on server.");
+            Debug.LogError("Command function CmdAddPlayer called on server.");
         }
         else if (isServer)
         {
@@ -208,7 +208,7 @@ public partial class Respawner : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object)"Command function CmdRespawn called on server.");
+            Debug.LogError("Command function CmdRespawn called on server.");
         }
         else if (isServer)
         {

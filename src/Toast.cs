@@ -57,9 +57,7 @@ public class Toast : DialogSingleton<Toast>
     public void InternalShow(string text)
     {
         // Shows for 0.5 s plus 0.15 s per character. A 10-character message stays 2 s.
-        var t = fixedTime + text.Length * symbolTime;
-
-        InternalShow(text, t);
+        InternalShow(text, fixedTime + text.Length * symbolTime);
     }
 
     public static void Show(string text)
