@@ -147,8 +147,7 @@ namespace Example
 
         public static RectTransform Ui(string name, Transform parent, float x = 0, float y = 0, float w = 1, float h = 1)
         {
-            var go = Obj(name, parent, x, y, 5);
-            var rt = go.AddComponent<RectTransform>();
+            var rt = Obj(name, parent, x, y, 5).AddComponent<RectTransform>();
             rt.sizeDelta = new Vector2(w, h);
             return rt;
         }

@@ -91,8 +91,7 @@ namespace Example
                 var root = Grid(Home);
                 var start = root.GetComponentInChildren<NetworkStartPosition>(true).transform;
                 Add<HomeManager>(Obj("HomeManager"), "spawnPoint", start);
-                var manager = Obj("NetworkManager");
-                var net = Add<MyNetworkManager>(manager);
+                var net = Add<MyNetworkManager>(Obj("NetworkManager"));
                 net.networkManager = net;
                 net.playerPrefab = World.Respawner;
                 var music = Obj("Music");
@@ -204,8 +203,7 @@ namespace Example
             Add<CoinUpdater>(Label("Coins", hud).gameObject);
             if (!level)
                 return;
-            var ui = Obj("SceneUI", hud);
-            var sceneUi = ui.AddComponent<SceneUI>();
+            var sceneUi = Obj("SceneUI", hud).AddComponent<SceneUI>();
             Button("Pause", hud, sceneUi, "OnPauseClicked");
             Set(sceneUi, "helpButton", Button("Help", hud, sceneUi, "OnHelpClicked").gameObject);
             var icon = Ui("ExitIcon", hud, 0, 0, 16, 8);

@@ -110,8 +110,7 @@ namespace Example
                 var go = Beam(p, "StaticLaser", x + 0.5f, y, Vector2.zero, new Vector2(0, 3), false, 20);
                 go.GetComponent<LineRenderer>().enabled = false;
                 Particles("Sparkles", go.transform);
-                var hum = Sound(go, "laser");
-                hum.loop = true;
+                Sound(go, "laser").loop = true;
                 Add<AudioRegister>(go, "audioType", AudioType.Sound);
                 Add<StaticLaser>(go, "delay", 0.5f, "activeTime", 1.5f, "sleepTime", 1.5f);
                 Add<LaserSounds>(go, "laserStart", Clip("laser-start"));

@@ -67,8 +67,7 @@ namespace UnityEngine
         {
             get
             {
-                var root = transformComponent.root.gameObject;
-                return new Scene(root.rootScene);
+                return new Scene(transformComponent.root.gameObject.rootScene);
             }
         }
 

@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static void InitState(int seed)
         {
-            ulong sm = (ulong)(uint)seed;
+            ulong sm = (uint)seed;
             s0 = SplitMix(ref sm);
             s1 = SplitMix(ref sm);
             s2 = SplitMix(ref sm);
