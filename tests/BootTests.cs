@@ -26,8 +26,8 @@ public class BootTests : GameTest
         WalkTo<SettingsDialog>();
         Device.Slide("Music", 0.3f);
         Device.Click("Close");
-        Levels.RegisterLevel("T2", new[] { "#        #", "#P c C E #", "##########" });
-        Load("T2");
+        Levels.RegisterLevel("T", new[] { "#        #", "#P c C E #", "##########" });
+        Load("T");
         for (int i = 0; i < 100 && Open<ChestDialog>() == null; i++)
             Device.Hold("Right", 1);
         Device.Click("Ok");

@@ -10,10 +10,10 @@ public class EnemyTests : GameTest
     [Fact]
     public void ABadHeadTurnsAtAWallRunsAtThePlayerItSeesHurtsItInTheOpenAndDiesOnSpikesCounted()
     {
-        Play("T16", "#                #", "#b      P        #", "##################");
+        Play("T", "#                #", "#b      P        #", "##################");
         Assert.True(Until(() => Health < 100));
         Assert.True(Player.transform.position.x < 14);
-        Play("T16", "#          #", "#b      P  #", "####^#######", "############");
+        Play("T", "#          #", "#b      P  #", "####^#######", "############");
         var head = Find<BadHead>();
         Assert.Equal(1, head.transform.localScale.x);
         Assert.Equal(Color.green, SignalOf(head));
@@ -31,7 +31,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void ALauncherTurretAimsAtThePlayerFiresAHomingRocketThatHurtsAndVanishesAndReloads()
     {
-        Play("T17", "#           #", "#  P     t  #", "#############");
+        Play("T", "#           #", "#  P     t  #", "#############");
         var turret = Find<LauncherTurret>();
         var gun = (Transform)Compose.Get(turret, "gun");
         var launcher = turret.GetComponentInChildren<BulletLauncher>();

@@ -24,7 +24,7 @@ public class LevelTests : GameTest
     [Fact]
     public void ThePlayerRunsJumpsTwiceSlidesDownAWallAndJumpsOffItWhileAnimationSoundsParticlesAndCameraFollow()
     {
-        Play("T4", "#          #", "#          #", "#          #", "#          #", "#          #", "# P        #", "############");
+        Play("T", "#          #", "#          #", "#          #", "#          #", "#          #", "# P        #", "############");
         var start = Player.transform.position;
         Device.Hold("Right", 20);
         Assert.Equal(PlayerState.Running, Player.state);
@@ -73,7 +73,7 @@ public class LevelTests : GameTest
     [Fact]
     public void TouchedCoinsAreCollectedCountedAndAddedToTheTotalShownOnTheHud()
     {
-        Play("T5", "#          #", "#P c c   E #", "############");
+        Play("T", "#          #", "#P c c   E #", "############");
         HoldUntil("Right", () => Player.transform.position.x > 6.5f);
         Assert.Empty(Object.FindObjectsOfType<Coin>());
         Assert.Equal(2, Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name == "CoinSparks(Clone)"));
@@ -94,7 +94,7 @@ public class LevelTests : GameTest
     public void AHazardKillsThePlayerWhoRespawnsAtTheStartInTheCurrentSkinOnlyAfterTheDelay()
     {
         GameManager.Data.main.skinId = 2;
-        Play("T6", "#        #", "#P  ^    #", "##########");
+        Play("T", "#        #", "#P  ^    #", "##########");
         var start = Player.transform.position;
         HoldUntil("Right", () => Player == null, 100);
         Assert.True(GameObject.Find("Blood").GetComponent<ParticleSystem>().playCount > 0);
@@ -108,7 +108,7 @@ public class LevelTests : GameTest
         Assert.Equal(Color.green, Player.GetComponent<SpriteRenderer>().color);
         Assert.True(Find<Respawner>().OnSerialize(new UnityEngine.Networking.NetworkWriter(), false));
         Device.Wait(1);
-        Assert.Equal(100, Player.GetComponent<PlayerHealth>().health);
+        Assert.Equal(100, Health);
         Assert.Empty(EngineHost.errors);
     }
 
@@ -119,7 +119,7 @@ public class LevelTests : GameTest
     public void TheExitShowsTheTalliesUnlocksAndSavesTheNextLevelAndPostLevelLeads(int level, string button, string next)
     {
         GameManager.Instance.currentLevelId = level;
-        Play("T7", "#       #", "#P    E #", "#########");
+        Play("T", "#       #", "#P    E #", "#########");
         HoldUntil("Right", () => Scene == "PostLevel");
         Device.Wait(120);
         Assert.Equal("0", Device.Find<Text>("Deaths").text);
@@ -139,7 +139,7 @@ public class LevelTests : GameTest
     [Fact]
     public void AChestUnlocksASkinNotYetOwnedSavesItAndStaysGone()
     {
-        Play("T8", ChestMap);
+        Play("T", ChestMap);
         HoldUntil("Right", () => Open<ChestDialog>() != null, 100);
         Assert.Equal(0f, Time.timeScale);
         var skin = GameManager.Instance.FindSkinViewDataById(GameManager.Data.main.skins.Last().id);
@@ -150,7 +150,7 @@ public class LevelTests : GameTest
         Device.Wait(20);
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(Find<Chest>());
-        Load("T8");
+        Load("T");
         Assert.Null(Find<Chest>());
         Assert.Empty(EngineHost.errors);
     }
@@ -165,7 +165,7 @@ public class LevelTests : GameTest
         else
             GameManager.Data.main.skins.AddRange(new[] { new SkinData { id = 1 }, new SkinData { id = 2 } });
         Device.Wait(10);
-        Play("T8", ChestMap);
+        Play("T", ChestMap);
         Assert.Null(Find<Chest>());
         Assert.NotNull(Player);
         Assert.Empty(EngineHost.errors);
